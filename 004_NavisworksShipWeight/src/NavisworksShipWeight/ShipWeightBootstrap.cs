@@ -1,0 +1,9 @@
+namespace NavisworksShipWeight
+{
+    /// <summary>
+    /// Currently has no members.
+    /// </summary>
+    public class ShipWeightBootstrap
+    {
+    }
+}
