@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.Data.SqlClient;
 using System.Collections;
 using Microsoft.Win32;
+using NavisworksShipWeight;
 
 internal sealed class Database
 {
@@ -264,6 +265,22 @@ internal sealed class Database
 
 	public static void MakeWeightHierarchy()
 	{
+		Dictionary<string, string> codeTitles = null;
+		string text = GetItemSqlCommand(ref codeTitles);
+		SqlConnection connection = GetConnection();
+		SqlCommand sqlCommand = new SqlCommand(text, connection);
+		connection.Open();
+		SqlDataReader sqlDataReader = sqlCommand.ExecuteReader();
+		Makeheaders(sqlDataReader, codeTitles);
+		SWItem.SetHeaders(SWItem.headers);
+		ShipWeightModel.items = new List<SWItem>();
+		while (sqlDataReader.Read())
+		{
+			ShipWeightModel.items.Add(new SWItem(ShipWeightModel.GetValues(sqlDataReader)));
+		}
+		RecordCount = ShipWeightModel.items.Count;
+		sqlDataReader.Close();
+		connection.Close();
 	}
 
 	public static TreeNode BuildWgtGrpTree()
@@ -322,6 +339,7 @@ internal sealed class Database
 			treeNode.Tag = text;
 			array.Add(treeNode);
 		}
+		array.Sort(new TagComparer());
 		treeNode3 = BuildTree(array);
 		Color white = Color.White;
 		treeNode3.ForeColor = white;

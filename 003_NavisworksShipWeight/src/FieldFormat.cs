@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
+using NavisworksShipWeight;
 
 internal sealed class FieldFormat
 {

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 
 using Microsoft.Win32;
 using System.Collections;
+using NavisworksShipWeight;
 
 internal sealed class Settings
 {

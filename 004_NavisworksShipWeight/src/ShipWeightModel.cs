@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Data;
 using System.Collections;
+using NavisworksShipWeight;
 
 internal sealed class ShipWeightModel
 {
@@ -17,7 +18,7 @@ internal sealed class ShipWeightModel
     /// Returns one formatted string per column, in column order, with null values passed to the
     /// formatter as "".
     /// </summary>
-    static private string[] GetValues(SqlDataReader dr)
+    static public string[] GetValues(SqlDataReader dr)
     {
         int i;
         object ob;
@@ -37,5 +38,22 @@ internal sealed class ShipWeightModel
 
         }
         return sa;
+    }
+
+    /// <summary>
+    /// The workbook's first row gives the headers, each further row one item, until an empty row.
+    /// </summary>
+    public static void ReadExcelFile(string file)
+    {
+        ExcelReader reader = new ExcelReader();
+        reader.ReadExcelFile(file);
+        SWItem.SetHeaders(reader.GetNextRow());
+        items = new List<SWItem>();
+        List<string> row = reader.GetNextRow();
+        while (row.Count > 0)
+        {
+            items.Add(new SWItem(row));
+            row = reader.GetNextRow();
+        }
     }
 }

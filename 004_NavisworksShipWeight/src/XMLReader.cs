@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.Text;
+using NavisworksShipWeight;
 
 internal sealed class XMLReader
 {

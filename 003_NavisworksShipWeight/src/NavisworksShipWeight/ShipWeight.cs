@@ -580,6 +580,7 @@ namespace NavisworksShipWeight
             SetVCGMaxIndex();
             SetWeightIndex();
             SetDescriptionIndex();
+            SetWgtGrpIndex();
         }
 
 

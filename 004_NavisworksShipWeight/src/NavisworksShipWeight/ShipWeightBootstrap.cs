@@ -1,9 +1,33 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+
 namespace NavisworksShipWeight
 {
     /// <summary>
-    /// Currently has no members.
+    /// The generator's start. Its argument is a .swgr settings file, as the plug-in writes it, or a
+    /// .xlsx workbook of items; a workbook keeps the default settings, and all its items go under
+    /// one root group named after it.
     /// </summary>
     public class ShipWeightBootstrap
     {
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            TreeNode tree;
+            Util.Init();
+            if (Path.GetExtension(args[0]).ToUpper() == ".XLSX")
+            {
+                ShipWeightModel.ReadExcelFile(args[0]);
+                tree = new TreeNode(Path.GetFileNameWithoutExtension(args[0]));
+                tree.ForeColor = System.Drawing.Color.White;
+            }
+            else
+            {
+                XMLReader.ReadXML(args[0]);
+                tree = Database.BuildWgtGrpTree();
+                Database.MakeWeightHierarchy();
+            }
+        }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using DocumentFormat.OpenXml.Spreadsheet;
+using NavisworksShipWeight;
 namespace ShipWeightNavisworksFileGenerator
 {
 	partial class SWItem
@@ -265,6 +266,20 @@ namespace ShipWeightNavisworksFileGenerator
 		private string SetMaxDecimals(string value, int maxDec)
 		{
 			return value;
+		}
+		/// <summary>
+		/// True only when the points differ by more than maxDelta on all three axes.
+		/// </summary>
+		private unsafe bool CoincidingPoints(double* p1, double* p2, double maxDelta)
+		{
+			for (int i = 0; i < 3; i++)
+			{
+				if (CoincidingValues(p1[i], p2[i], maxDelta))
+				{
+					return false;
+				}
+			}
+			return true;
 		}
 		private unsafe bool CoincidingPoints(double* p1, double* p2)
 		{
