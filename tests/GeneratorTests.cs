@@ -21,14 +21,7 @@ public class GeneratorTests : IDisposable
 
     public GeneratorTests()
     {
-        Util.Init();
-        // FieldFormat keeps the first project's variables and units for the process: start afresh.
-        foreach (var field in new[] { "_variables", "_titles" })
-            typeof(FieldFormat).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        foreach (var field in new[] { "extMult", "wgtMult" })
-            typeof(FieldFormat).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 1.0);
-        FieldFormat.extUnit = " m";
-        FieldFormat.wgtUnit = " kg";
+        ForgetProject();
         Database.SWServer = "localhost";
         Database.SWDatabase = "SW";
         Database.SWProject = "P1";
@@ -43,6 +36,21 @@ public class GeneratorTests : IDisposable
     public void Dispose()
     {
         Directory.Delete(folder, true);
+    }
+
+    /// <summary>
+    /// A new log window, and FieldFormat, which keeps the first project's variables and units for
+    /// the process, as at the start.
+    /// </summary>
+    internal static void ForgetProject()
+    {
+        Util.Init();
+        foreach (var field in new[] { "_variables", "_titles" })
+            typeof(FieldFormat).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        foreach (var field in new[] { "extMult", "wgtMult" })
+            typeof(FieldFormat).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 1.0);
+        FieldFormat.extUnit = " m";
+        FieldFormat.wgtUnit = " kg";
     }
 
     /// <summary>

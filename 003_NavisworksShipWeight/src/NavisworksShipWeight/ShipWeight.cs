@@ -616,7 +616,7 @@ namespace NavisworksShipWeight
             }
             return ret;
         }
-        private bool CoincidingPoints(double[] p1, double[] p2)
+        public bool CoincidingPoints(double[] p1, double[] p2)
         {
             bool ret = CoincidingPoints(p1, p2, eps);
             return ret;
@@ -661,7 +661,7 @@ namespace NavisworksShipWeight
         /// that gap is zero within eps. A 0.4 gap along x gives 0.2. MinRadius is always the lower
         /// bound.
         /// </summary>
-        private double Radius(double[] p1, double[] p2)
+        public double Radius(double[] p1, double[] p2)
         {
             double ret, temp, r, r2;
             if (Database.CGSizeByWeight)
