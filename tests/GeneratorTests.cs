@@ -28,9 +28,6 @@ public class GeneratorTests : IDisposable
         Database.SWUser = "anna";
         Database.SWDatabasePrefix = "SW";
         Database.WDBDatabase = "WDB";
-        Database.Filter = "";
-        Database.PhaseFilter = "";
-        Database.FilterBySystemID = false;
     }
 
     public void Dispose()
@@ -39,12 +36,15 @@ public class GeneratorTests : IDisposable
     }
 
     /// <summary>
-    /// A new log window, and FieldFormat, which keeps the first project's variables and units for
-    /// the process, as at the start.
+    /// A new log window, no filters, and FieldFormat, which keeps the first project's variables and
+    /// units for the process, as at the start.
     /// </summary>
     internal static void ForgetProject()
     {
         Util.Init();
+        Database.Filter = "";
+        Database.PhaseFilter = "";
+        Database.FilterBySystemID = false;
         foreach (var field in new[] { "_variables", "_titles" })
             typeof(FieldFormat).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         foreach (var field in new[] { "extMult", "wgtMult" })
