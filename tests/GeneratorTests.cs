@@ -36,12 +36,13 @@ public class GeneratorTests : IDisposable
     }
 
     /// <summary>
-    /// A new log window, no filters, and FieldFormat, which keeps the first project's variables and
-    /// units for the process, as at the start.
+    /// A new log window, no filters, no log file, and FieldFormat, which keeps the first project's
+    /// variables and units for the process, as at the start.
     /// </summary>
     internal static void ForgetProject()
     {
         Util.Init();
+        Util.ValidLogFile = false;
         Database.Filter = "";
         Database.PhaseFilter = "";
         Database.FilterBySystemID = false;
