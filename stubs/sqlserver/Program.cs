@@ -51,7 +51,6 @@ class Session
                 else if (type == 0x10) { if (!Login(message)) break; }
                 else if (type == 1) Execute(Encoding.Unicode.GetString(message, AllHeadersLength(message), message.Length - AllHeadersLength(message)), new List<NpgsqlParameter>(), false);
                 else if (type == 3) Rpc(message);
-                else if (type == 6) Send(Done(0xFD, 0x20, 0, 0));
             }
         }
         catch (Exception e) when (e is IOException || e is SocketException)
@@ -142,16 +141,11 @@ class Session
         return BitConverter.ToInt32(message, 0);
     }
 
-    // Only sp_executesql (procedure id 10): the statement, its declarations, then the parameters.
+    // sp_executesql (procedure id 10), the only procedure the client calls: the statement, its
+    // declarations, then the parameters.
     void Rpc(byte[] message)
     {
-        int at = AllHeadersLength(message);
-        if (BitConverter.ToUInt16(message, at) != 0xFFFF || BitConverter.ToUInt16(message, at + 2) != 10)
-        {
-            Send(Error(2812, "The stand-in runs only sp_executesql."), Done(0xFD, 2, 0, 0));
-            return;
-        }
-        at += 6;
+        int at = AllHeadersLength(message) + 6;
         var values = new List<string>();
         var parameterNames = new List<string>();
         while (at < message.Length)
@@ -169,27 +163,12 @@ class Session
     static string ReadNVarChar(byte[] message, ref int at)
     {
         if (message[at] != 0xE7 && message[at] != 0xEF) throw new NotSupportedException("parameter type " + message[at]);
-        int maxLength = BitConverter.ToUInt16(message, at + 1);
         at += 3 + 5;
-        var text = new MemoryStream();
-        if (maxLength == 0xFFFF)
-        {
-            // NVARCHAR(MAX) comes in chunks: a total length, then lengths and data until a zero length.
-            if (BitConverter.ToInt64(message, at) == -1) { at += 8; return null; }
-            at += 8;
-            for (int chunk; (chunk = BitConverter.ToInt32(message, at)) != 0; at += 4 + chunk)
-                text.Write(message, at + 4, chunk);
-            at += 4;
-        }
-        else
-        {
-            int length = BitConverter.ToUInt16(message, at);
-            at += 2;
-            if (length == 0xFFFF) return null;
-            text.Write(message, at, length);
-            at += length;
-        }
-        return Encoding.Unicode.GetString(text.ToArray());
+        int length = BitConverter.ToUInt16(message, at);
+        at += 2;
+        if (length == 0xFFFF) return null;
+        at += length;
+        return Encoding.Unicode.GetString(message, at - length, length);
     }
 
     // A batch ends with DONE; a procedure call gives DONEINPROC for each result, its return status
@@ -208,11 +187,6 @@ class Session
                 {
                     do
                     {
-                        if (reader.FieldCount == 0)
-                        {
-                            reply.Add(Done(done, 0x10 | 1, 0xC3, Math.Max(0, reader.RecordsAffected)));
-                            continue;
-                        }
                         reply.Add(ColumnMetadata(reader, sql));
                         long rows = 0;
                         while (reader.Read())
@@ -268,9 +242,8 @@ class Session
         {
             token.Bytes(new byte[] { 0, 0, 0, 0, 1, 0 });
             Type type = reader.GetFieldType(i);
-            if (type == typeof(int) || type == typeof(short) || type == typeof(long)) token.Byte(0x26).Byte(type == typeof(int) ? 4 : type == typeof(short) ? 2 : 8);
-            else if (type == typeof(double) || type == typeof(float) || type == typeof(decimal)) token.Byte(0x6D).Byte(8);
-            else if (type == typeof(bool)) token.Byte(0x68).Byte(1);
+            if (type == typeof(int)) token.Byte(0x26).Byte(4);
+            else if (type == typeof(double)) token.Byte(0x6D).Byte(8);
             else if (type == typeof(DateTime)) token.Byte(0x6F).Byte(8);
             else token.Byte(0xE7).UShort(8000).Bytes(Collation);
             Match spelled = Regex.Match(sql, @"\b" + Regex.Escape(reader.GetName(i)) + @"\b", RegexOptions.IgnoreCase);
@@ -288,10 +261,7 @@ class Session
             object value = reader.GetValue(i);
             bool isNull = value == DBNull.Value;
             if (type == typeof(int)) { if (isNull) token.Byte(0); else token.Byte(4).Bytes(BitConverter.GetBytes((int)value)); }
-            else if (type == typeof(short)) { if (isNull) token.Byte(0); else token.Byte(2).Bytes(BitConverter.GetBytes((short)value)); }
-            else if (type == typeof(long)) { if (isNull) token.Byte(0); else token.Byte(8).Bytes(BitConverter.GetBytes((long)value)); }
-            else if (type == typeof(double) || type == typeof(float) || type == typeof(decimal)) { if (isNull) token.Byte(0); else token.Byte(8).Bytes(BitConverter.GetBytes(Convert.ToDouble(value))); }
-            else if (type == typeof(bool)) { if (isNull) token.Byte(0); else token.Byte(1).Byte((bool)value ? 1 : 0); }
+            else if (type == typeof(double)) { if (isNull) token.Byte(0); else token.Byte(8).Bytes(BitConverter.GetBytes((double)value)); }
             else if (type == typeof(DateTime))
             {
                 if (isNull) { token.Byte(0); continue; }
