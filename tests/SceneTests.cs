@@ -62,10 +62,12 @@ public class SceneTests : IDisposable
     {
         string workbook = Path.Combine(folder, "deck.xlsx");
         GeneratorTests.Workbook(workbook, new object[] { "Name", "Weight", "X", "Y", "Z", "WGTGRP" }, new object[] { "Pump", 250, 12.5, 1, 2, "21" });
+        Database.CGRadius = 0;
+        Database.CGAlpha = 0;
 
         ShipWeightBootstrap.Main(new[] { workbook });
 
-        Assert.Equal(new[] { "group \"deck\"", "  geometry \"Pump\" sphere 12.5 1 2 radius 0.5 colour 1 1 1 0.8" },
+        Assert.Equal(new[] { "group \"deck\"", "  geometry \"Pump\" sphere 12.5 1 2 radius 0.5 colour 1 1 1 1" },
             File.ReadAllLines(Path.Combine(folder, "deck.nwc")).Skip(1));
     }
 

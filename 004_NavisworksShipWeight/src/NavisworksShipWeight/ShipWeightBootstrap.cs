@@ -6,8 +6,9 @@ namespace NavisworksShipWeight
 {
     /// <summary>
     /// The generator's start. Its argument is a .swgr settings file, as the plug-in writes it, or a
-    /// .xlsx workbook of items; a workbook keeps the default settings, all its items go under one
-    /// root group named after it, and its scene is written beside it.
+    /// .xlsx workbook of items; a workbook keeps the default settings (CGRadius 50 and CGAlpha 100, as
+    /// the plug-in writes them), all its items go under one root group named after it, and its scene
+    /// is written beside it.
     /// </summary>
     public class ShipWeightBootstrap
     {
@@ -18,6 +19,8 @@ namespace NavisworksShipWeight
             Util.Init();
             if (Path.GetExtension(args[0]).ToUpper() == ".XLSX")
             {
+                Database.CGRadius = 50;
+                Database.CGAlpha = 100;
                 ShipWeightModel.ReadExcelFile(args[0]);
                 tree = new TreeNode(Path.GetFileNameWithoutExtension(args[0]));
                 tree.ForeColor = System.Drawing.Color.White;
