@@ -55,11 +55,12 @@ public class GeneratorTests : IDisposable
     }
 
     /// <summary>
-    /// A settings file with the elements in the order that the plug-in writes them.
+    /// A new settings file (ReadXML leaves its file open) with the elements in the order that the
+    /// plug-in writes them.
     /// </summary>
     string Settings(params string[] elements)
     {
-        string path = Path.Combine(folder, "SW_P1.swgr");
+        string path = Path.Combine(folder, Guid.NewGuid().ToString("N") + ".swgr");
         File.WriteAllText(path, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<ShipWeight>\n\t" + string.Join("\n\t", elements) + "\n</ShipWeight>\n");
         return path;
     }
@@ -128,6 +129,19 @@ public class GeneratorTests : IDisposable
         Assert.True(Util.ValidLogFile);
         Assert.Equal("/tmp/sw.log", Util.LogFile);
         Assert.Equal("/tmp/SW_P1.nwc", Util.NavisworksFile);
+    }
+
+    [Fact]
+    public void EmptyElementReadsAsEmptyAndLeavesTheNextElement()
+    {
+        foreach (string empty in new[] { "<DatabasePrefix/>", "<DatabasePrefix></DatabasePrefix>" })
+        {
+            Database.WDBDatabase = null;
+            XMLReader.ReadXML(Settings(empty, "<WdbDatabase>WDB</WdbDatabase>"));
+
+            Assert.Equal("", Database.SWDatabasePrefix);
+            Assert.Equal("WDB", Database.WDBDatabase);
+        }
     }
 
     [Fact]

@@ -20,7 +20,7 @@ public class PluginTests : IDisposable
         Global.Database = "SW";
         Global.Project = "P2";
         Global.User = "anna";
-        Global.DatabasePrefix = "SW";
+        Global.DatabasePrefix = "";
         Global.FilterEnabled = false;
         Global.PhaseCodeFilterEnabled = false;
         Global.ValidLogFile = false;
@@ -55,7 +55,7 @@ public class PluginTests : IDisposable
         try
         {
             Dialogs.Answer(form => AnswerServer((UserServer)form, "localhost"),
-                () => new ShipWeightNavisworksPlugin().Execute("Database=SW", "Project=P1", "User=anna", "DatabasePrefix=SW", "CGAlpha=50"));
+                () => new ShipWeightNavisworksPlugin().Execute("Database=SW", "Project=P1", "User=anna", "CGAlpha=50"));
         }
         finally
         {
@@ -120,7 +120,7 @@ public class PluginTests : IDisposable
         Assert.True(LoaderXML.MakeFile());
         XMLReader.ReadXML(Global.File);
 
-        Assert.Equal(new object[] { "localhost", "SW", "P1", "anna", "SW", "WDB", "Weight > 10", "Zone", "(Zone='Aft' OR Zone='Mid')", Global.NavisworksFile },
+        Assert.Equal(new object[] { "localhost", "SW", "P1", "anna", "", "WDB", "Weight > 10", "Zone", "(Zone='Aft' OR Zone='Mid')", Global.NavisworksFile },
             new object[] { Database.SWServer, Database.SWDatabase, Database.SWProject, Database.SWUser, Database.SWDatabasePrefix,
                 Database.WDBDatabase, Database.Filter, Database.PhaseCode, Database.PhaseFilter, NavisworksShipWeight.Util.NavisworksFile });
         Assert.Equal(new[] { Global.CGRadius, Global.CGAlpha, Global.MinItemWeight, Global.MaxItemWeight, Global.WeightOfShip, Global.LengthOfShip, 0.25 },

@@ -11,8 +11,8 @@ internal sealed class XMLReader
 	}
 
 	/// <summary>
-	/// Skips forward to the first text node, so an empty element yields the next element's text;
-	/// returns "" only at end of file or for a null reader.
+	/// Skips forward to the element's text node; returns "" for an empty element (<X/> or <X></X>),
+	/// at end of file or for a null reader.
 	/// </summary>
 	private static string ReadNodeText(System.Xml.XmlReader xmlReader)
 	{
@@ -26,6 +26,10 @@ internal sealed class XMLReader
 				if (xmlReader.NodeType == XmlNodeType.Text)
 				{
 					return xmlReader.Value;
+				}
+				if (xmlReader.IsEmptyElement || xmlReader.NodeType == XmlNodeType.EndElement)
+				{
+					return "";
 				}
 				xmlReader.Read();
 
