@@ -11,8 +11,8 @@ internal sealed class XMLReader
 	}
 
 	/// <summary>
-	/// Skips forward to the element's text node; returns "" for an empty element (<X/> or <X></X>),
-	/// at end of file or for a null reader.
+	/// Skips forward to the element's text node; returns "" for an empty element, self-closing or
+	/// not, at end of file or for a null reader.
 	/// </summary>
 	private static string ReadNodeText(System.Xml.XmlReader xmlReader)
 	{
