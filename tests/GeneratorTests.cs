@@ -265,8 +265,26 @@ public class GeneratorTests : IDisposable
         Assert.Equal("21", pump.WgtGrp());
     }
 
+    [Fact]
+    public void EmptyWorkbookCellsReadAsEmptyUnderTheirOwnHeaders()
+    {
+        string workbook = Path.Combine(folder, "gaps.xlsx");
+        Workbook(workbook,
+            new object[] { "WgtGrp", "Description", "Weight", "LCG", "TCG", "VCG", "LCG_min", "LCG_max", "TCG_min", "TCG_max", "VCG_min", "VCG_max" },
+            new object[] { "21", "Crane", 250, 60, null, 12, 58, 62, -1, 1, 10, 14 },
+            new object[] { "22", "Fuel pipe", 40, 30, 2, 3 });
+
+        ShipWeightBootstrap.Main(new[] { workbook });
+
+        SWItem crane = ShipWeightModel.items[0], pipe = ShipWeightModel.items[1];
+        Assert.Equal(new double[] { 60, -100, 12, 58, 62, -1, 1, 10, 14 }, new[] { crane.Lcg(), crane.Tcg(), crane.Vcg(),
+            crane.LcgMin(), crane.LcgMax(), crane.TcgMin(), crane.TcgMax(), crane.VcgMin(), crane.VcgMax() });
+        Assert.Equal(new double[] { 30, 30, 2, 2, 3, 3 }, new[] { pipe.LcgMin(), pipe.LcgMax(), pipe.TcgMin(), pipe.TcgMax(), pipe.VcgMin(), pipe.VcgMax() });
+    }
+
     /// <summary>
-    /// A workbook of one sheet, text in the shared string table as Excel keeps it.
+    /// A workbook of one sheet, text in the shared string table as Excel keeps it; a null cell is
+    /// left out, as a spreadsheet program leaves out an empty one.
     /// </summary>
     internal static void Workbook(string path, params object[][] rows)
     {
@@ -282,6 +300,8 @@ public class GeneratorTests : IDisposable
                 var row = new Row();
                 for (int c = 0; c < rows[r].Length; c++)
                 {
+                    if (rows[r][c] == null)
+                        continue;
                     var cell = new Cell { CellReference = (char)('A' + c) + (r + 1).ToString() };
                     if (rows[r][c] is string)
                     {

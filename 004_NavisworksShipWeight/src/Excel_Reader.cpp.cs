@@ -116,8 +116,8 @@ class ExcelReader
     }
 
     /// <summary>
-    /// Returns an empty list once the reader reaches the end. Cells left empty in the file are
-    /// absent from the list, so a position does not always match a column.
+    /// Returns an empty list once the reader reaches the end. A cell left empty in the file reads
+    /// as "" when a later cell of its row follows it, so each position matches its column.
     /// </summary>
     public List<string> GetNextRow()
     {
@@ -178,6 +178,8 @@ class ExcelReader
                         String cellref = c.CellReference;
                         int Ind =ConvertColNameToNumber( GetColRef(cellref));
 
+                        while (ret.Count < Ind - 1)
+                            ret.Add("");
                         ret.Add(inner);
 
                     }

@@ -101,16 +101,20 @@ internal sealed class ShipWeightModel
 
     /// <summary>
     /// The workbook's first row gives the headers, each further row one item, until an empty row.
+    /// An item row gets the header row's length, with "" for the empty cells at its end.
     /// </summary>
     public static void ReadExcelFile(string file)
     {
         ExcelReader reader = new ExcelReader();
         reader.ReadExcelFile(file);
-        SWItem.SetHeaders(reader.GetNextRow());
+        List<string> headers = reader.GetNextRow();
+        SWItem.SetHeaders(headers);
         items = new List<SWItem>();
         List<string> row = reader.GetNextRow();
         while (row.Count > 0)
         {
+            while (row.Count < headers.Count)
+                row.Add("");
             items.Add(new SWItem(row));
             row = reader.GetNextRow();
         }
