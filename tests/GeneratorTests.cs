@@ -272,10 +272,12 @@ public class GeneratorTests : IDisposable
         Workbook(workbook,
             new object[] { "WgtGrp", "Description", "Weight", "LCG", "TCG", "VCG", "LCG_min", "LCG_max", "TCG_min", "TCG_max", "VCG_min", "VCG_max" },
             new object[] { "21", "Crane", 250, 60, null, 12, 58, 62, -1, 1, 10, 14 },
-            new object[] { "22", "Fuel pipe", 40, 30, 2, 3 });
+            new object[] { "22", "Fuel pipe", 40, 30, 2, 3, "" },
+            new object[] { "", "", "", "", "", "", "", "", "", "", "", "" });
 
         ShipWeightBootstrap.Main(new[] { workbook });
 
+        Assert.Equal(new[] { "Crane", "Fuel pipe" }, Descriptions());
         SWItem crane = ShipWeightModel.items[0], pipe = ShipWeightModel.items[1];
         Assert.Equal(new double[] { 60, -100, 12, 58, 62, -1, 1, 10, 14 }, new[] { crane.Lcg(), crane.Tcg(), crane.Vcg(),
             crane.LcgMin(), crane.LcgMax(), crane.TcgMin(), crane.TcgMax(), crane.VcgMin(), crane.VcgMax() });
@@ -284,7 +286,8 @@ public class GeneratorTests : IDisposable
 
     /// <summary>
     /// A workbook of one sheet, text in the shared string table as Excel keeps it; a null cell is
-    /// left out, as a spreadsheet program leaves out an empty one.
+    /// left out, as a spreadsheet program leaves out an empty one, and a "" cell has no value, as
+    /// it writes a formatted empty one.
     /// </summary>
     internal static void Workbook(string path, params object[][] rows)
     {
@@ -303,13 +306,13 @@ public class GeneratorTests : IDisposable
                     if (rows[r][c] == null)
                         continue;
                     var cell = new Cell { CellReference = (char)('A' + c) + (r + 1).ToString() };
-                    if (rows[r][c] is string)
+                    if (rows[r][c] is string && (string)rows[r][c] != "")
                     {
                         strings.SharedStringTable.AppendChild(new SharedStringItem(new Text((string)rows[r][c])));
                         cell.DataType = CellValues.SharedString;
                         cell.CellValue = new CellValue((strings.SharedStringTable.ChildElements.Count - 1).ToString());
                     }
-                    else
+                    else if (!(rows[r][c] is string))
                         cell.CellValue = new CellValue(Convert.ToString(rows[r][c], CultureInfo.InvariantCulture));
                     row.AppendChild(cell);
                 }

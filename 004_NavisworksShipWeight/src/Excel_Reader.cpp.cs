@@ -171,8 +171,8 @@ class ExcelReader
                         }
                         else
                         {
-                            // A cell without a value element throws here.
-                            inner = c.CellValue.InnerText;
+                            // A cell without a value element, such as a formatted empty one, reads as "".
+                            inner = c.CellValue == null ? "" : c.CellValue.InnerText;
                         }
 
                         String cellref = c.CellReference;

@@ -100,7 +100,8 @@ internal sealed class ShipWeightModel
     }
 
     /// <summary>
-    /// The workbook's first row gives the headers, each further row one item, until an empty row.
+    /// The workbook's first row gives the headers, each further row one item, until an empty row:
+    /// one with no cells or with only empty ones, such as a formatted row below the table.
     /// An item row gets the header row's length, with "" for the empty cells at its end.
     /// </summary>
     public static void ReadExcelFile(string file)
@@ -111,7 +112,7 @@ internal sealed class ShipWeightModel
         SWItem.SetHeaders(headers);
         items = new List<SWItem>();
         List<string> row = reader.GetNextRow();
-        while (row.Count > 0)
+        while (row.Exists(cell => cell != ""))
         {
             while (row.Count < headers.Count)
                 row.Add("");
