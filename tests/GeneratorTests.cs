@@ -202,6 +202,13 @@ public class GeneratorTests : IDisposable
 
         Assert.Equal("A - Ship by SWBS", root.Text);
         Assert.Equal(new[] { "A1" }, Names(root));
+
+        // No row at all: an empty root, under which the scene puts every item.
+        Database.SystemID = "ESWBS";
+        Dialogs.ClickOk(() => root = Database.BuildWgtGrpTree());
+
+        Assert.Equal("", root.Name);
+        Assert.Empty(root.Nodes);
     }
 
     [Fact]

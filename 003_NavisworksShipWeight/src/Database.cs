@@ -119,7 +119,7 @@ internal sealed class Database
 			PrintWgtTree(treeNode2, 0);
 			Util.Log.Add(Util.TreeText);
 		}
-		return treeNode2;
+		return treeNode2 ?? new TreeNode();
 	}
 
 	private static int BinarySearchParsingList(string value, ArrayList parsingList)
@@ -339,6 +339,8 @@ internal sealed class Database
 			treeNode.Tag = text;
 			array.Add(treeNode);
 		}
+		sqlDataReader.Close();
+		connection.Close();
 		array.Sort(new TagComparer());
 		treeNode3 = BuildTree(array);
 		Color white = Color.White;

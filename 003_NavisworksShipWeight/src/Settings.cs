@@ -89,5 +89,6 @@ internal sealed class Settings
 			}
 		}
 		LoadNodeColor(node, rk);
+		rk.Close();
 	}
 }
