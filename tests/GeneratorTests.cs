@@ -55,12 +55,11 @@ public class GeneratorTests : IDisposable
     }
 
     /// <summary>
-    /// A new settings file (ReadXML leaves its file open) with the elements in the order that the
-    /// plug-in writes them.
+    /// The settings file, written anew, with the elements in the order that the plug-in writes them.
     /// </summary>
     string Settings(params string[] elements)
     {
-        string path = Path.Combine(folder, Guid.NewGuid().ToString("N") + ".swgr");
+        string path = Path.Combine(folder, "settings.swgr");
         File.WriteAllText(path, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<ShipWeight>\n\t" + string.Join("\n\t", elements) + "\n</ShipWeight>\n");
         return path;
     }
@@ -110,19 +109,23 @@ public class GeneratorTests : IDisposable
     [Fact]
     public void SettingsAreReadWithDefaultsForBadNumbers()
     {
+        // A point is read as the decimal mark where the culture's is a comma.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         XMLReader.ReadXML(Settings("<Server>sql01</Server>", "<Database>SW</Database>", "<Project>P'1</Project>", "<User>anna</User>",
-            "<DatabasePrefix>SW</DatabasePrefix>", "<WdbDatabase>WDB</WdbDatabase>", "<CGRadius>40</CGRadius>", "<CGAlpha>80</CGAlpha>",
+            "<DatabasePrefix>SW</DatabasePrefix>", "<WdbDatabase>WDB</WdbDatabase>", "<CGRadius>40.5</CGRadius>", "<CGAlpha>80</CGAlpha>",
             "<Filter>Weight &gt; 10</Filter>", "<PhaseCode>Phase</PhaseCode>", "<PhaseFilter>(Phase='A')</PhaseFilter>",
             "<AutomaticColoringByWeight>True</AutomaticColoringByWeight>", "<DisplayExtensions>False</DisplayExtensions>",
             "<CGSizeByWeight>true</CGSizeByWeight>", "<MinItemWeight>-20000</MinItemWeight>", "<MaxItemWeight>lots</MaxItemWeight>",
             "<WeightOfShip>heavy</WeightOfShip>", "<LengthOfShip>120,5</LengthOfShip>", "<MinRadius>0.25</MinRadius>",
             "<FilterBySystemID>True</FilterBySystemID>", "<SystemID>SWBS</SystemID>", "<LogFile>/tmp/sw.log</LogFile>",
             "<NavisworksFile>/tmp/SW_P1.nwc</NavisworksFile>"));
+        CultureInfo.CurrentCulture = culture;
 
         Assert.Equal(new object[] { "sql01", "SW", "P'1", "anna", "SW", "WDB", "Weight > 10", "Phase", "(Phase='A')", "SWBS" },
             new object[] { Database.SWServer, Database.SWDatabase, Database.SWProject, Database.SWUser, Database.SWDatabasePrefix,
                 Database.WDBDatabase, Database.Filter, Database.PhaseCode, Database.PhaseFilter, Database.SystemID });
-        Assert.Equal(new double[] { 40, 80, -20000, 16000, 20000, 30000, 120.5, 0.25 }, new[] { Database.CGRadius, Database.CGAlpha,
+        Assert.Equal(new double[] { 40.5, 80, -20000, 16000, 20000, 30000, 120.5, 0.25 }, new[] { Database.CGRadius, Database.CGAlpha,
             Database.MinItemWeight, Database.MaxItemWeight, Database.MaxItemWeightAbsolute, Database.WeightOfShip, Database.LengthOfShip, Database.MinRadius });
         Assert.Equal(new[] { true, false, true, true }, new[] { Database.AutomaticColoringByWeight, Database.DisplayExtensions,
             Database.CGSizeByWeight, Database.FilterBySystemID });

@@ -93,7 +93,7 @@ class ExcelReader
         List<Sheet> sheets = new List<Sheet>();
 
 
-        // The document is opened read-only and stays open while the reader is in use.
+        // The document is opened read-only and stays open until Close.
         _doc = SpreadsheetDocument.Open(file, false);
         wbPart = _doc.WorkbookPart;
 
@@ -195,4 +195,9 @@ class ExcelReader
     }
 
 
+    public void Close()
+    {
+        _reader.Close();
+        _doc.Dispose();
+    }
 }

@@ -119,5 +119,6 @@ internal sealed class ShipWeightModel
             items.Add(new SWItem(row));
             row = reader.GetNextRow();
         }
+        reader.Close();
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.Text;
+using System.Globalization;
 using NavisworksShipWeight;
 
 internal sealed class XMLReader
@@ -74,7 +75,7 @@ internal sealed class XMLReader
 
 					// Names are matched case-insensitively by upper-casing; elements not listed
 					// here are ignored.
-					sNodeName = xmlReader.Name.ToUpper();
+					sNodeName = xmlReader.Name.ToUpperInvariant();
 					if (sNodeName == "SERVER")
 					{
 						Database.SWServer = ReadNodeText(xmlReader);
@@ -102,14 +103,14 @@ internal sealed class XMLReader
 					else if (sNodeName == "CGRADIUS")
 					{
 						sText = ReadNodeText(xmlReader);
-						// double.Parse uses the current culture and throws on empty or malformed
-						// text, ending the whole read.
-						Database.CGRadius = double.Parse(sText);
+						// A comma or a point is the decimal mark, whatever the culture; empty or
+						// malformed text throws, ending the whole read.
+						Database.CGRadius = double.Parse(Util.CommaToDot(sText), CultureInfo.InvariantCulture);
 					}
 					else if (sNodeName == "CGALPHA")
 					{
 						sValue = ReadNodeText(xmlReader);
-						Database.CGAlpha = double.Parse(sValue);
+						Database.CGAlpha = double.Parse(Util.CommaToDot(sValue), CultureInfo.InvariantCulture);
 					}
 					else if (sNodeName == "FILTER")
 					{
@@ -192,6 +193,13 @@ internal sealed class XMLReader
 
 			 // An error stops reading midway; settings already read keep their new values.
 			 Dummy form = new Dummy(sb.ToString());
+		}
+		finally
+		{
+			if (xmlReader != null)
+			{
+				xmlReader.Close();
+			}
 		}
 	}
 

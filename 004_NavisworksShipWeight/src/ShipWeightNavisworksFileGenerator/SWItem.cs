@@ -262,6 +262,7 @@ namespace ShipWeightNavisworksFileGenerator
 			SetVCGMaxIndex();
 			SetWeightIndex();
 			SetDescriptionIndex();
+			SetWgtGrpIndex();
 		}
 		private string SetMaxDecimals(string value, int maxDec)
 		{
