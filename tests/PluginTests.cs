@@ -129,7 +129,7 @@ public class PluginTests : IDisposable
     }
 
     [Fact]
-    public void RepeatedNamesAreNumberedWithTheirSceneFile()
+    public void FileNamesAreCleanedAndNumberedWithTheirSceneFile()
     {
         Assert.True(LoaderXML.MakeFile());
         Assert.True(LoaderXML.MakeFile());
@@ -138,6 +138,10 @@ public class PluginTests : IDisposable
         Assert.Equal(Path.Combine(Path.GetTempPath(), "SW_P2_3.swgr"), Global.File);
         Assert.Equal(Path.Combine(Path.GetTempPath(), "SW_P2_3.nwc"), Global.NavisworksFile);
         Assert.True(File.Exists(Path.Combine(Path.GetTempPath(), "SW_P2_2.swgr")));
+
+        Global.Project = "P3/24";
+        Assert.True(LoaderXML.MakeFile());
+        Assert.Equal(Path.Combine(Path.GetTempPath(), "SW_P324.swgr"), Global.File);
     }
 
     [Fact]

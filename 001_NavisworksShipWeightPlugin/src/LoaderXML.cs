@@ -35,9 +35,9 @@ namespace NavisworksShipWeightPlugin
             if (wdb == null)
                 return false;
 
-            Regex regex = new Regex(@"[\\/:*?""<>|]\r\n");
+            Regex regex = new Regex(@"[\\/:*?""<>|]");
             string projectName = regex.Replace(Global.Project, "");
-            string baseName = regex.Replace(string.Format("{0}{1}_{2}", Path.GetTempPath(), Global.Database, projectName), "");
+            string baseName = string.Format("{0}{1}_{2}", Path.GetTempPath(), regex.Replace(Global.Database, ""), projectName);
             baseName = baseName.Replace('\r', '_');
             baseName = baseName.Replace('\n', '_');
             string filename = string.Format("{0}.swgr", baseName);
@@ -161,13 +161,16 @@ namespace NavisworksShipWeightPlugin
         }
 
         /// <summary>
-        /// A null value writes nothing and makes the whole file fail. Any other value is written
-        /// with ToString().
+        /// A null value writes nothing, closes the writer and makes the whole file fail. Any other
+        /// value is written with ToString().
         /// </summary>
         private static bool AddElement(XmlWriter writer, string name, object value)
         {
             if (value == null)
+            {
+                writer.Close();
                 return false;
+            }
             writer.WriteStartElement(name);
             writer.WriteString(value.ToString());
             writer.WriteEndElement();
@@ -188,7 +191,7 @@ namespace NavisworksShipWeightPlugin
                 if (i == 0)
                     filter.Append("(");
 
-                filter.Append(string.Format("{0}='{1}'", Global.CodeNames[Global.PhaseCode], Phases[i]));
+                filter.Append(string.Format("{0}='{1}'", Global.CodeNames[Global.PhaseCode], Phases[i].Replace("'", "''")));
                 if (i < Phases.Count - 1)
                     filter.Append(" OR ");
                 if (i == Phases.Count - 1)

@@ -6,7 +6,7 @@ CREATE DATABASE master OWNER shipweight;
 CREATE DATABASE sw OWNER shipweight;
 CREATE DATABASE wdb OWNER shipweight;
 
--- The project database: projects P1 and P2, users anna and '' (all users).
+-- The project database: projects P1 and P2, users anna and '' (all users); P3/24 has only its WDB.
 \connect sw
 CREATE EXTENSION citext;
 CREATE SCHEMA dbo;
@@ -37,7 +37,8 @@ INSERT INTO dbo."Variables" VALUES
   ('P2', 'ItemWeightDecimals', '0', ''),
   ('P2', 'ItemLCGDecimals', '1', ''),
   ('P2', 'Qty1Title', 'Pieces', ''),
-  ('P2', 'WDB', 'WDB', '');
+  ('P2', 'WDB', 'WDB', ''),
+  ('P3/24', 'WDB', 'WDB', '');
 
 CREATE TABLE dbo."ITEM" ("ProjectID" citext, "WgtGrp" citext, "ItemNo" int, "Description" citext, "RegUser" citext,
   "RegDate" timestamp, "NoOff" int, "Factor" float8, "Length" float8, "Width" float8, "UnitWeight" float8, "Weight" float8,
