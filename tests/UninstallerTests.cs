@@ -35,13 +35,14 @@ public class UninstallerTests : IDisposable
     {
         string plugin = MakePluginFolder("NavisworksShipWeightPlugin", "NavisworksShipWeightPlugin.dll", "ShipWeightNavisworksPlugin.xaml",
             "geom.png", "msvcp140.dll", "vcruntime140.dll", "ShipWeightNavisworksFileGenerator.exe");
-        string language = MakePluginFolder("en-US", "NavisworksShipWeightPlugin.dll");
+        string language = MakePluginFolder(Path.Combine("NavisworksShipWeightPlugin", "en-US"), "NavisworksShipWeightPlugin.dll");
         string other = MakePluginFolder("Other", "NavisworksShipWeightPlugin.dll");
         using (RegistryKey key = Registry.CurrentUser.CreateSubKey(KeyName))
         {
             key.SetValue("folderPlugin", plugin);
             key.SetValue("folderLanguage", language);
             key.SetValue("folderOther", other);
+            key.SetValue("folderGone", Path.Combine(root, "Gone", "NavisworksShipWeightPlugin"));
             key.SetValue("install", plugin);
         }
 
@@ -59,18 +60,23 @@ public class UninstallerTests : IDisposable
     }
 
     [Fact]
-    public void FolderWithAnUnknownFileStaysWithItsValue()
+    public void FolderWithAnUnknownFileStaysWithItsValueAndTheOthersGo()
     {
         string plugin = MakePluginFolder("NavisworksShipWeightPlugin", "NavisworksShipWeightPlugin.dll", "notes.txt");
+        string language = MakePluginFolder("en-US", "NavisworksShipWeightPlugin.dll");
         using (RegistryKey key = Registry.CurrentUser.CreateSubKey(KeyName))
+        {
             key.SetValue("folderPlugin", plugin);
+            key.SetValue("folderLanguage", language);
+        }
 
-        Assert.ThrowsAny<IOException>(() => RunUninstaller());
+        RunUninstaller();
 
+        Assert.False(Directory.Exists(language));
         Assert.True(File.Exists(Path.Combine(plugin, "notes.txt")));
         Assert.False(File.Exists(Path.Combine(plugin, "NavisworksShipWeightPlugin.dll")));
         using (RegistryKey key = Registry.CurrentUser.OpenSubKey(KeyName))
-            Assert.Equal(plugin, key.GetValue("folderPlugin"));
+            Assert.Equal(new[] { "folderPlugin" }, key.GetValueNames());
     }
 
     public void Dispose()

@@ -27,7 +27,15 @@ namespace PluginUninstaller
                     string T=navisworksPluginRegKey.GetValue(valueName).ToString();
                     if (T.EndsWith("NavisworksShipWeightPlugin") || T.EndsWith("en-US"))
                     {
-                        DeletePluginFolder(T);
+                        try
+                        {
+                            DeletePluginFolder(T);
+                        }
+                        catch (IOException)
+                        {
+                            // A folder that still holds other files stays, and so does its value.
+                            continue;
+                        }
                         // The registry value is removed only after the folder deletion returns;
                         // any exception there leaves the entry in place.
                         navisworksPluginRegKey.DeleteValue(valueName);
@@ -41,9 +49,14 @@ namespace PluginUninstaller
         private static void DeletePluginFolder(string pluginFolder)
         {
             DirectoryInfo D = new DirectoryInfo(pluginFolder);
+            // A folder that is already gone has nothing left to delete.
+            if (!D.Exists) return;
+            // The language subfolder goes first, so that the folder itself can go.
+            foreach (DirectoryInfo language in D.EnumerateDirectories("en-US"))
+                DeletePluginFolder(language.FullName);
             foreach (FileInfo f in D.EnumerateFiles())
             {
-                string up = f.Name.ToUpper();
+                string up = f.Name.ToUpperInvariant();
                 // This name is matched case-sensitively, unlike the uppercase comparisons that
                 // follow.
                 if (f.Name == "NavisworksShipWeightPlugin.dll") f.Delete();
