@@ -24,12 +24,12 @@ namespace PluginUninstaller
             {
                 if (valueName.StartsWith("folder"))
                 {
-                    string T=navisworksPluginRegKey.GetValue(valueName).ToString();
-                    if (T.EndsWith("NavisworksShipWeightPlugin") || T.EndsWith("en-US"))
+                    string folder = navisworksPluginRegKey.GetValue(valueName).ToString();
+                    if (folder.EndsWith("NavisworksShipWeightPlugin") || folder.EndsWith("en-US"))
                     {
                         try
                         {
-                            DeletePluginFolder(T);
+                            DeletePluginFolder(folder);
                         }
                         catch (IOException)
                         {
@@ -48,13 +48,13 @@ namespace PluginUninstaller
 
         private static void DeletePluginFolder(string pluginFolder)
         {
-            DirectoryInfo D = new DirectoryInfo(pluginFolder);
+            DirectoryInfo directory = new DirectoryInfo(pluginFolder);
             // A folder that is already gone has nothing left to delete.
-            if (!D.Exists) return;
+            if (!directory.Exists) return;
             // The language subfolder goes first, so that the folder itself can go.
-            foreach (DirectoryInfo language in D.EnumerateDirectories("en-US"))
+            foreach (DirectoryInfo language in directory.EnumerateDirectories("en-US"))
                 DeletePluginFolder(language.FullName);
-            foreach (FileInfo f in D.EnumerateFiles())
+            foreach (FileInfo f in directory.EnumerateFiles())
             {
                 string up = f.Name.ToUpperInvariant();
                 // This name is matched case-sensitively, unlike the uppercase comparisons that
@@ -68,7 +68,7 @@ namespace PluginUninstaller
             }
             // Directory.Delete without recursion throws if any unmatched file or subfolder
             // remains.
-            D.Delete();
+            directory.Delete();
         }
 
     }
