@@ -58,7 +58,6 @@ internal sealed class Database
 	public static string SystemID = "";
 
 	private Database()
-		: base()
 	{
 	}
 
@@ -87,67 +86,61 @@ internal sealed class Database
 	private static TreeNode BuildTree(ArrayList parsingList)
 	{
 		TreeNode treeNode = null;
-		TreeNode treeNode2 = null;
+		TreeNode root = null;
 		int i = 0;
-		StringBuilder stringBuilder = new StringBuilder();
-		i = 0;
 		while (i < parsingList.Count)
 		{
 			treeNode = (TreeNode)parsingList[i];
 			if (treeNode.Tag == null || ((string)treeNode.Tag) == "")
 			{
-				treeNode2 = treeNode;
+				root = treeNode;
 			}
 			else
 			{
-				stringBuilder.Append((string)treeNode.Tag);
-				stringBuilder.Append(Environment.NewLine);
-				int num = BinarySearchParsingList((string)treeNode.Tag, parsingList);
-				if (num >= 0)
+				int parentIndex = BinarySearchParsingList((string)treeNode.Tag, parsingList);
+				if (parentIndex >= 0)
 				{
-					TreeNode treeNode3 = (TreeNode)parsingList[num];
+					TreeNode parent = (TreeNode)parsingList[parentIndex];
 					treeNode.Tag = "Clear";
-					treeNode3.Nodes.Add(treeNode);
+					parent.Nodes.Add(treeNode);
 				}
 			}
 			i++;
 		}
 
-		if (treeNode2 != null)
+		if (root != null)
 		{
 			Util.TreeText = "";
-			PrintWgtTree(treeNode2, 0);
+			PrintWgtTree(root, 0);
 			Util.Log.Add(Util.TreeText);
 		}
-		return treeNode2 ?? new TreeNode();
+		return root ?? new TreeNode();
 	}
 
 	private static int BinarySearchParsingList(string value, ArrayList parsingList)
 	{
-		int num = 0;
+		int low = 0;
 		TreeNode treeNode = null;
-		num = 0;
-		int num2 = parsingList.Count - 1;
-		while (num < num2)
+		int high = parsingList.Count - 1;
+		while (low < high)
 		{
-			int num3 = (num + num2) / 2;
-			treeNode = (TreeNode)parsingList[num3];
+			int middle = (low + high) / 2;
+			treeNode = (TreeNode)parsingList[middle];
 			if (string.Compare(treeNode.Name, value) < 0)
 			{
-				num = num3 + 1;
+				low = middle + 1;
 			}
 			else
 			{
-				num2 = num3;
+				high = middle;
 			}
 		}
-		treeNode = (TreeNode)parsingList[num];
-		return (num < parsingList.Count) && (treeNode.Name == value) ? num : (-1);
+		treeNode = (TreeNode)parsingList[low];
+		return (low < parsingList.Count) && (treeNode.Name == value) ? low : (-1);
 	}
 
 	private static void PrintWgtTree(TreeNode node, int level)
 	{
-		IEnumerator enumerator = null;
 		int i = 0;
 		for (i = 0; i < level; i++)
 		{
@@ -156,22 +149,9 @@ internal sealed class Database
 		Util.TreeText = Util.TreeText + node.Name;
 		Util.TreeText = Util.TreeText + Environment.NewLine;
 		level += 4;
-		enumerator = node.Nodes.GetEnumerator();
-		try
+		foreach (TreeNode child in node.Nodes)
 		{
-			while (enumerator.MoveNext())
-			{
-				TreeNode node2 = (TreeNode)enumerator.Current;
-				PrintWgtTree(node2, level);
-			}
-		}
-		finally
-		{
-			IDisposable disposable = enumerator as IDisposable;
-			if (disposable != null)
-			{
-				disposable.Dispose();
-			}
+			PrintWgtTree(child, level);
 		}
 	}
 
@@ -213,30 +193,30 @@ internal sealed class Database
 		if (sqlDataReader.HasRows)
 		{
 			Util.Log.Add("Database::GetItemSqlCommand: 8: codeCount: " + codeCount);
-			int ordinal = sqlDataReader.GetOrdinal("CodeType");
-			int ordinal2 = sqlDataReader.GetOrdinal("Title");
+			int codeTypeOrdinal = sqlDataReader.GetOrdinal("CodeType");
+			int titleOrdinal = sqlDataReader.GetOrdinal("Title");
 			while (sqlDataReader.Read())
 			{
 				stringBuilder.Append(", ");
-				string text2 = sqlDataReader.GetString(ordinal);
+				string codeType = sqlDataReader.GetString(codeTypeOrdinal);
 				Util.Log.Add("Database::GetItemSqlCommand: 9");
-				object value = sqlDataReader.GetValue(ordinal2);
+				object value = sqlDataReader.GetValue(titleOrdinal);
 				Util.Log.Add("Database::GetItemSqlCommand: 10: " + value.ToString());
-				string value2;
+				string title;
 				if (value == DBNull.Value)
 				{
 					Util.Log.Add("Database::GetItemSqlCommand: 10");
-					value2 = "";
+					title = "";
 				}
 				else
 				{
-					value2 = sqlDataReader.GetString(ordinal2);
+					title = sqlDataReader.GetString(titleOrdinal);
 				}
-				Util.Log.Add("Database::GetItemSqlCommand codename: " + text2);
+				Util.Log.Add("Database::GetItemSqlCommand codename: " + codeType);
 				stringBuilder.Append("[");
-				stringBuilder.Append(text2.Replace("]", "]]"));
+				stringBuilder.Append(codeType.Replace("]", "]]"));
 				stringBuilder.Append("]");
-				codeTitles.Add(text2, value2);
+				codeTitles.Add(codeType, title);
 			}
 		}
 		Util.Log.Add("Database::GetItemSqlCommand 9: " + stringBuilder.ToString());
@@ -257,10 +237,7 @@ internal sealed class Database
 	
 	private static SqlConnection GetConnection()
 	{
-		string usingconstring = null;
-		usingconstring = "Database=" + SWDatabase + ";Server=" + SWServer + ";Integrated Security=SSPI";
-		SqlConnection sqlConnection = new SqlConnection(usingconstring);
-		return sqlConnection;
+		return new SqlConnection("Database=" + SWDatabase + ";Server=" + SWServer + ";Integrated Security=SSPI");
 	}
 
 	public static void MakeWeightHierarchy()
@@ -286,18 +263,13 @@ internal sealed class Database
 	public static TreeNode BuildWgtGrpTree()
 	{
 		SqlDataReader sqlDataReader = null;
-		TreeNode treeNode3;
+		TreeNode root;
 		TreeNode treeNode = null;
 		SqlCommand sqlCommand;
 		string usingconstring = null;
-		int ordinal;
+		int idOrdinal;
 		SqlConnection connection;
-		connection = null;
-		sqlCommand = null;
-		sqlDataReader = null;
-		ArrayList array;
-		treeNode = null;
-		treeNode3 = null;
+		ArrayList nodes;
 		usingconstring = string.Format("Database={0};Server={1};Integrated Security=SSPI;Connect Timeout=300", WDBDatabase, SWServer);
 		new Dummy("BuildWgtGrpTree:ConnectionString: " + usingconstring);
 		connection = new SqlConnection(usingconstring);
@@ -314,43 +286,40 @@ internal sealed class Database
 		sqlCommand.Connection = connection;
 		connection.Open();
 		sqlDataReader = sqlCommand.ExecuteReader();
-		ordinal = sqlDataReader.GetOrdinal("sPostID");
-		int ordinal2 = sqlDataReader.GetOrdinal("sPostName");
-		int ordinal3 = sqlDataReader.GetOrdinal("sPostOver");
-		array = new ArrayList();
+		idOrdinal = sqlDataReader.GetOrdinal("sPostID");
+		int nameOrdinal = sqlDataReader.GetOrdinal("sPostName");
+		int parentOrdinal = sqlDataReader.GetOrdinal("sPostOver");
+		nodes = new ArrayList();
 		while (sqlDataReader.Read())
 		{
-			if (sqlDataReader.IsDBNull(ordinal))
+			if (sqlDataReader.IsDBNull(idOrdinal))
 			{
 				continue;
 			}
 			treeNode = new TreeNode();
-			treeNode.Name = sqlDataReader.GetString(ordinal);
-			treeNode.Text = string.Format("{0} - {1}", sqlDataReader.GetString(ordinal), sqlDataReader.GetString(ordinal2));
-			string text;
-			if (sqlDataReader.IsDBNull(ordinal3))
+			treeNode.Name = sqlDataReader.GetString(idOrdinal);
+			treeNode.Text = string.Format("{0} - {1}", sqlDataReader.GetString(idOrdinal), sqlDataReader.GetString(nameOrdinal));
+			string parentID;
+			if (sqlDataReader.IsDBNull(parentOrdinal))
 			{
-				text = "";
+				parentID = "";
 			}
 			else
 			{
-				text = sqlDataReader.GetString(ordinal3);
+				parentID = sqlDataReader.GetString(parentOrdinal);
 			}
-			treeNode.Tag = text;
-			array.Add(treeNode);
+			treeNode.Tag = parentID;
+			nodes.Add(treeNode);
 		}
 		sqlDataReader.Close();
 		connection.Close();
-		array.Sort(new TagComparer());
-		treeNode3 = BuildTree(array);
-		Color white = Color.White;
-		treeNode3.ForeColor = white;
-		var foreColor = treeNode3.ForeColor;
-		treeNode3.Tag = foreColor;
-		var foreColor2 = treeNode3.ForeColor;
-		Util.ClearColors(treeNode3, foreColor2);
-		Settings.Load(treeNode3);
-		return treeNode3;
+		nodes.Sort(new TagComparer());
+		root = BuildTree(nodes);
+		root.ForeColor = Color.White;
+		root.Tag = root.ForeColor;
+		Util.ClearColors(root, root.ForeColor);
+		Settings.Load(root);
+		return root;
 	}
 
 	public static Dictionary<string, string> GetVariables()
@@ -361,19 +330,8 @@ internal sealed class Database
 		SqlCommand sqlCommand;
 		string text = null;
 
-		Dictionary<string, string> result;
-		
-		sqlConnection = null;
-		sqlCommand = null;
-		sqlDataReader = null;
-		text = null;
-		string text3;
-		string text4 = null;
-		string text5;
-		string text6 = null;
-		string text7;
-		text7 = null;
-		text5 = null;
+		string key;
+		string value;
 		dictionary = new Dictionary<string, string>();
 		text = "SELECT sKey, sValue FROM dbo.Variables where ProjectID=@ProjectID and sRegUser=@RegUser";
 		sqlConnection = GetConnection();
@@ -384,15 +342,15 @@ internal sealed class Database
 		sqlDataReader = sqlCommand.ExecuteReader();
 		if (sqlDataReader.HasRows)
 		{
-			int ordinal = sqlDataReader.GetOrdinal("sKey");
-			int ordinal2 = sqlDataReader.GetOrdinal("sValue");
+			int keyOrdinal = sqlDataReader.GetOrdinal("sKey");
+			int valueOrdinal = sqlDataReader.GetOrdinal("sValue");
 			while (sqlDataReader.Read())
 			{
-				text4 = sqlDataReader.GetString(ordinal);
-				text6 = sqlDataReader.GetString(ordinal2);
-				if (!dictionary.ContainsKey(text4))
+				key = sqlDataReader.GetString(keyOrdinal);
+				value = sqlDataReader.GetString(valueOrdinal);
+				if (!dictionary.ContainsKey(key))
 				{
-					dictionary.Add(text4, text6);
+					dictionary.Add(key, value);
 				}
 			}
 		}
@@ -403,22 +361,20 @@ internal sealed class Database
 		sqlDataReader = sqlCommand.ExecuteReader();
 		if (sqlDataReader.HasRows)
 		{
-			int ordinal3 = sqlDataReader.GetOrdinal("sKey");
-			int ordinal4 = sqlDataReader.GetOrdinal("sValue");
+			int keyOrdinal = sqlDataReader.GetOrdinal("sKey");
+			int valueOrdinal = sqlDataReader.GetOrdinal("sValue");
 			while (sqlDataReader.Read())
 			{
-				text3 = sqlDataReader.GetString(ordinal3);
-				text5 = sqlDataReader.GetString(ordinal4);
-				if (!dictionary.ContainsKey(text3))
+				key = sqlDataReader.GetString(keyOrdinal);
+				value = sqlDataReader.GetString(valueOrdinal);
+				if (!dictionary.ContainsKey(key))
 				{
-					dictionary.Add(text3, text5);
+					dictionary.Add(key, value);
 				}
 			}
 		}
 		sqlConnection.Close();
-		result = dictionary;
-		
-		return result;
+		return dictionary;
 	}
 
 	public static Dictionary<string, string> GetTitles()
@@ -427,16 +383,9 @@ internal sealed class Database
 		SqlConnection sqlConnection;
 		Dictionary<string, string> dictionary = null;
 		string key;
-		string text;
-		
-		Dictionary<string,string> result;
+		string value;
 		string text2 = null;
 		SqlCommand sqlCommand;
-		sqlConnection = null;
-		sqlCommand = null;
-		sqlDataReader = null;
-		key = null;
-		text = null;
 		dictionary = new Dictionary<string, string>();
 		text2 = "SELECT sKey, sValue FROM dbo.Variables where ProjectID=@ProjectID AND sKey like '%title%'";
 		sqlConnection = GetConnection();
@@ -451,16 +400,15 @@ internal sealed class Database
 			while (sqlDataReader.Read())
 			{
 				key = sqlDataReader.GetString(ordinal);
-				text = sqlDataReader.GetString(ordinal2);
+				value = sqlDataReader.GetString(ordinal2);
 				if (!dictionary.ContainsKey(key))
 				{
-					dictionary.Add(key, text);
+					dictionary.Add(key, value);
 				}
 			}
 		}
 		sqlDataReader.Close();
 		sqlConnection.Close();
-		result = dictionary;
-		return result;
+		return dictionary;
 	}
 }
