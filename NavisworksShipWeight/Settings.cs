@@ -14,51 +14,29 @@ internal sealed class Settings
 	public static Hashtable Colors;
 
 	private Settings()
-		: base()
 	{
 	}
 
 	private static void LoadNodeColor(TreeNode node, RegistryKey rk)
 	{
-		IEnumerator enumerator = null;
-		Color foreColor;
-		TreeNode node2 = null;
 		if (Colors.ContainsKey(node.Name))
 		{
-			var color = Color.FromName((string)Colors[node.Name]);
-			node.ForeColor = color;
-			var name = node.ForeColor.Name;
-			node.Tag = name;
+			node.ForeColor = Color.FromName((string)Colors[node.Name]);
+			node.Tag = node.ForeColor.Name;
 		}
 		else if (node.Parent == null)
 		{
-			Color white = Color.White;
-			node.ForeColor = white;
-			var name = node.ForeColor.Name;
-			node.Tag = name;
+			node.ForeColor = Color.White;
+			node.Tag = node.ForeColor.Name;
 		}
 		else
 		{
-			foreColor = node.Parent.ForeColor;
-			node.ForeColor = foreColor;
+			node.ForeColor = node.Parent.ForeColor;
 			node.Tag = "Clear";
 		}
-		enumerator = node.Nodes.GetEnumerator();
-		try
+		foreach (TreeNode child in node.Nodes)
 		{
-			while (enumerator.MoveNext())
-			{
-				node2 = (TreeNode)enumerator.Current;
-				LoadNodeColor(node2, rk);
-			}
-		}
-		finally
-		{
-			IDisposable disposable = enumerator as IDisposable;
-			if (disposable != null)
-			{
-				disposable.Dispose();
-			}
+			LoadNodeColor(child, rk);
 		}
 	}
 
@@ -67,9 +45,6 @@ internal sealed class Settings
 		string name;
 		RegistryKey rk = null;
 		string[] valueNames;
-		string[] array = null;
-		valueNames = null;
-		name = null;
 		Colors = new Hashtable();
 		rk = Registry.CurrentUser.CreateSubKey(string.Format("SOFTWARE\\TelriZo\\ShipWeight\\Visualizer\\Colors\\{0}", Database.SWDatabasePrefix));           
 		Util.Log.Add("Settings::Load: SWDatabasePrefix: " + Database.SWDatabasePrefix);
@@ -77,8 +52,7 @@ internal sealed class Settings
 		{
 			return;
 		}
-		array = rk.GetValueNames();
-		valueNames = array;
+		valueNames = rk.GetValueNames();
 		for (int i = 0; i < valueNames.Length; i++)
 		{
 			name = valueNames[i];

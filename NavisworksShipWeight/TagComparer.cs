@@ -6,33 +6,30 @@ using System.Windows.Forms;
 
 public class TagComparer : IComparer
 {
-	public virtual int Compare(object z, object w)
+	public virtual int Compare(object x, object y)
 	{
-		int num;
-		string text2;
-		string y = null;
-		text2 = null;
-		y = ((TreeNode)z).Name;
-		text2 = ((TreeNode)w).Name;
-		if (y == null)
+		int result;
+		string xName = ((TreeNode)x).Name;
+		string yName = ((TreeNode)y).Name;
+		if (xName == null)
 		{
-			if (text2 == null)
+			if (yName == null)
 			{
-				num = 0;
+				result = 0;
 			}
 			else
 			{
-				num = -1;
+				result = -1;
 			}
 		}
-		else if (text2 == null)
+		else if (yName == null)
 		{
-			num = 1;
+			result = 1;
 		}
 		else
 		{
-			num = y.CompareTo(text2);
+			result = xName.CompareTo(yName);
 		}
-		return num;
+		return result;
 	}
 }
