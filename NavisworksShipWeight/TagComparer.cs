@@ -8,28 +8,28 @@ public class TagComparer : IComparer
 {
 	public virtual int Compare(object x, object y)
 	{
-		int result;
+		int num;
 		string xName = ((TreeNode)x).Name;
 		string yName = ((TreeNode)y).Name;
 		if (xName == null)
 		{
 			if (yName == null)
 			{
-				result = 0;
+				num = 0;
 			}
 			else
 			{
-				result = -1;
+				num = -1;
 			}
 		}
 		else if (yName == null)
 		{
-			result = 1;
+			num = 1;
 		}
 		else
 		{
-			result = xName.CompareTo(yName);
+			num = xName.CompareTo(yName);
 		}
-		return result;
+		return num;
 	}
 }
