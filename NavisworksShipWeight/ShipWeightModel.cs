@@ -8,7 +8,7 @@ using NavisworksShipWeight;
 
 internal sealed class ShipWeightModel
 {
-    static Hashtable Hie;
+    static Hashtable SceneGroups;
     public static List<SWItem> items = null;
 
     ShipWeightModel()
@@ -22,23 +22,22 @@ internal sealed class ShipWeightModel
     static public string[] GetValues(SqlDataReader dr)
     {
         int i;
-        object ob;
+        object value;
 
-        String[] sa = new String[dr.FieldCount];
-        int vcount = 0;
+        String[] values = new String[dr.FieldCount];
 
 
         for (i = 0; i < dr.FieldCount; i++)
         {
-            ob = dr.GetValue(i);
+            value = dr.GetValue(i);
 
-            if (ob == null)
-                ob = "";
+            if (value == null)
+                value = "";
 
-            sa[vcount++] = FieldFormat.FormatValue(dr.GetName(i), ob.ToString());
+            values[i] = FieldFormat.FormatValue(dr.GetName(i), value.ToString());
 
         }
-        return sa;
+        return values;
     }
 
     /// <summary>
@@ -48,11 +47,11 @@ internal sealed class ShipWeightModel
     /// </summary>
     public static unsafe void WriteScene(TreeNode tree, string file)
     {
-        Hie = new Hashtable();
+        SceneGroups = new Hashtable();
         long root = MakeGroup(tree, 0);
         foreach (SWItem item in items)
         {
-            TreeNodeSceneGroupMapping mapping = (TreeNodeSceneGroupMapping)(Hie[item.WgtGrp()] ?? Hie[tree.Name]);
+            TreeNodeSceneGroupMapping mapping = (TreeNodeSceneGroupMapping)(SceneGroups[item.WgtGrp()] ?? SceneGroups[tree.Name]);
             double[] min = { item.LcgMin(), item.TcgMin(), item.VcgMin() };
             double[] max = { item.LcgMax(), item.TcgMax(), item.VcgMax() };
             FRGBA color = item.GetColor(mapping.node);
@@ -68,7 +67,7 @@ internal sealed class ShipWeightModel
             NwcGeometry.ReleaseHandle((NwcGeometry*)&geometry);
         }
         Module1.LiNwcSceneWrite((LcNwcGroup__Handle*)root, file);
-        foreach (TreeNodeSceneGroupMapping mapping in Hie.Values)
+        foreach (TreeNodeSceneGroupMapping mapping in SceneGroups.Values)
         {
             long group = (long)mapping.sceneGroup;
             NwcGroup.ReleaseHandle((NwcGroup*)&group);
@@ -78,7 +77,7 @@ internal sealed class ShipWeightModel
 
     /// <summary>
     /// The group of node, named with its text, in the parent group (none for 0), and below it those
-    /// of its children. Hie keeps a reference on each group under the node's Name.
+    /// of its children. SceneGroups keeps a reference on each group under the node's Name.
     /// </summary>
     static unsafe long MakeGroup(TreeNode node, long parent)
     {
@@ -90,7 +89,7 @@ internal sealed class ShipWeightModel
         }
         long kept;
         NwcGroup.CopyHandle((NwcGroup*)&kept, (NwcGroup*)&group);
-        Hie[node.Name] = new TreeNodeSceneGroupMapping(node, (LcNwcGroup__Handle*)kept);
+        SceneGroups[node.Name] = new TreeNodeSceneGroupMapping(node, (LcNwcGroup__Handle*)kept);
         foreach (TreeNode child in node.Nodes)
         {
             long childGroup = MakeGroup(child, group);
