@@ -160,19 +160,17 @@ namespace NavisworksShipWeight
         /// coloured sibling before them.
         /// </summary>
         public static void ColorChildren(TreeNode node, Color newColor){
-            TreeNode n = null;
             foreach( TreeNode child in node.Nodes ){
-                n = child;
                 // check if item in node already has been colored
-                if ((string)n.Tag!="Clear"){
+                if ((string)child.Tag!="Clear"){
                     Color color = node.ForeColor;
-                    if (n.ForeColor.Name == color.Name){
-                        n.Tag = "Clear";
+                    if (child.ForeColor.Name == color.Name){
+                        child.Tag = "Clear";
                     }
-                    newColor = n.ForeColor;
+                    newColor = child.ForeColor;
                 }
-                n.ForeColor = newColor;
-                ColorChildren(n,newColor);
+                child.ForeColor = newColor;
+                ColorChildren(child,newColor);
             }
         }
         /// <summary>
@@ -180,12 +178,10 @@ namespace NavisworksShipWeight
         /// will overwrite it.
         /// </summary>
         public static void ClearColors(TreeNode node, Color clearColor){
-            TreeNode n = null;
             foreach( TreeNode child in node.Nodes ){
-                n = child;
-                n.ForeColor = clearColor;
-                n.Tag = "Clear";
-                ClearColors(n,clearColor);
+                child.ForeColor = clearColor;
+                child.Tag = "Clear";
+                ClearColors(child,clearColor);
             }
         }
 
@@ -198,7 +194,7 @@ namespace NavisworksShipWeight
 			System.Globalization.CultureInfo ci = System.Globalization.CultureInfo.InstalledUICulture;
 			// A copy of the culture's format is edited, because the culture's own NumberFormat may
 			// be read-only.
-			ni = (System.Globalization.NumberFormatInfo)ci.NumberFormat.Clone(); ;
+			ni = (System.Globalization.NumberFormatInfo)ci.NumberFormat.Clone();
 		    ni.NumberDecimalSeparator = ".";
 		}
 		
@@ -208,8 +204,7 @@ namespace NavisworksShipWeight
 		/// <param name="s">The string to convert</param>
 		/// <returns>the converted string</returns>
 		public static string CommaToDot(string s){
-			string tmp = s.Replace(',','.');
-			return tmp;
+			return s.Replace(',','.');
 		}
 		/// <summary>
 		/// Standard HSV to RGB with H in degrees and S, V in 0..1; alpha comes from
@@ -218,12 +213,12 @@ namespace NavisworksShipWeight
 		/// matches, so all three channels equal V - Chroma (black when S=V=1).
 		/// </summary>
 		public static FRGBA ConvertHSVToFRGBA(uint H, double S, double V){
-			int maxHueAngle=60; int chromaDecimals=2;
+			int sectorAngle=60; int sectorsPerCycle=2;
 			
 			double Chroma = V * S;
 			// Decimal keeps H/60 exact before the modulo, so sector edges such as H=120 give
 			// exactly 0.
-			double Intermediate = Chroma * (1.0 - Math.Abs((double)(((decimal)H/(decimal)maxHueAngle) % chromaDecimals) - 1.0));
+			double Intermediate = Chroma * (1.0 - Math.Abs((double)(((decimal)H/(decimal)sectorAngle) % sectorsPerCycle) - 1.0));
 			double ColorAdjust = V - Chroma;
 			double dr = 0.0 ;double dg = 0.0; double db = 0.0;
 			if (H >=0 && H < 60) {
@@ -320,25 +315,25 @@ namespace NavisworksShipWeight
         /// </summary>
         private static int GetIndex(List<string> cand)
         {
-            int tmp = -1;
+            int index = -1;
             for (int i = 0; i < cand.Count; i++)
             {
                 for (int j = 0; j < headers.Count; j++)
                 {
                     if (cand[i] == headers[j].ToUpper() && !taken[j])
                     {
-                        tmp = j;
-                        taken[tmp] = true;
+                        index = j;
+                        taken[index] = true;
                         break;
                     }
 
                 }
-                if (tmp != -1)
+                if (index != -1)
                 {
                     break;
                 }
             }
-            return tmp;
+            return index;
         }
 
         private static void SetLCGIndex()
@@ -734,9 +729,9 @@ namespace NavisworksShipWeight
                 double h, h2;
                 h = w / Database.MaxItemWeight * Util.MaxHue;
                 h2 = Math.Min(h, Util.MaxHue);
-                double l;
-                l = Util.MaxHue - h2;
-                f = Util.ConvertHSVToFRGBA((uint)Math.Round(l), 1.0, 1.0);
+                double hue;
+                hue = Util.MaxHue - h2;
+                f = Util.ConvertHSVToFRGBA((uint)Math.Round(hue), 1.0, 1.0);
                 fr = f.R;
                 fg = f.G;
                 fb = f.B;
