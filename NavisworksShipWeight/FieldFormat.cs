@@ -37,47 +37,44 @@ internal sealed class FieldFormat
 	public static string wgtUnit = SIwgtUnit;
 
 	private FieldFormat()
-		: base()
 	{
 	}
 
 	private static string ZeroPad(string s, int numDec)
 	{
-		int num = s.IndexOf(".");
-		if (num == -1 && numDec > 0)
+		int point = s.IndexOf(".");
+		if (point == -1 && numDec > 0)
 		{
 			s += ".";
 			s = s.PadRight(s.Length + numDec, '0');
 			return s;
 		}
-		if (num == s.Length - numDec - 1)
+		if (point == s.Length - numDec - 1)
 		{
 			return s;
 		}
-		int num2 = s.Length + numDec - (s.Length - num - 1);
-		s = s.PadRight(num2, '0');
+		int width = s.Length + numDec - (s.Length - point - 1);
+		s = s.PadRight(width, '0');
 		return s;
 	}
 
 	private static string SWFormat(string value, string decimals, double multiplier, string unit, ref double numericalValue, ref bool validNumber)
 	{
-		double num2;
-		int num = 3;
+		int numDec = 3;
 		int parsedDecimals = 3;
 		validNumber = false;
 		if (int.TryParse(decimals, out parsedDecimals))
 		{
-			num = parsedDecimals;
+			numDec = parsedDecimals;
 		}
-		value = Util.CommaToDot(value.ToString());
-		double num4 = 0.0;
-		if (double.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out num4))
+		value = Util.CommaToDot(value);
+		double number = 0.0;
+		if (double.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out number))
 		{
 			validNumber = true;
-			numericalValue = num4;
-			num4 = Math.Round(num4 * multiplier, num);
-			num2 = num4;
-			value = ZeroPad(Util.CommaToDot(num2.ToString()), num) + unit;
+			numericalValue = number;
+			number = Math.Round(number * multiplier, numDec);
+			value = ZeroPad(Util.CommaToDot(number.ToString()), numDec) + unit;
 		}
 		return value;
 	}
