@@ -52,13 +52,10 @@ internal sealed class XMLReader
 		String sNodeName = null;
 
 		StringBuilder sb = new StringBuilder();
-		string sValue = null;
 		System.Exception ex = null;
 		
 		XmlTextReader xmlReader = null;
 		Util.ValidLogFile = false;
-
-       string sText = null;
 
 		try
 		{
@@ -102,15 +99,13 @@ internal sealed class XMLReader
 					}
 					else if (sNodeName == "CGRADIUS")
 					{
-						sText = ReadNodeText(xmlReader);
 						// A comma or a point is the decimal mark, whatever the culture; empty or
 						// malformed text throws, ending the whole read.
-						Database.CGRadius = double.Parse(Util.CommaToDot(sText), CultureInfo.InvariantCulture);
+						Database.CGRadius = double.Parse(Util.CommaToDot(ReadNodeText(xmlReader)), CultureInfo.InvariantCulture);
 					}
 					else if (sNodeName == "CGALPHA")
 					{
-						sValue = ReadNodeText(xmlReader);
-						Database.CGAlpha = double.Parse(Util.CommaToDot(sValue), CultureInfo.InvariantCulture);
+						Database.CGAlpha = double.Parse(Util.CommaToDot(ReadNodeText(xmlReader)), CultureInfo.InvariantCulture);
 					}
 					else if (sNodeName == "FILTER")
 					{
