@@ -384,23 +384,23 @@ internal sealed class Database
 		Dictionary<string, string> dictionary = null;
 		string key;
 		string value;
-		string text2 = null;
+		string text = null;
 		SqlCommand sqlCommand;
 		dictionary = new Dictionary<string, string>();
-		text2 = "SELECT sKey, sValue FROM dbo.Variables where ProjectID=@ProjectID AND sKey like '%title%'";
+		text = "SELECT sKey, sValue FROM dbo.Variables where ProjectID=@ProjectID AND sKey like '%title%'";
 		sqlConnection = GetConnection();
-		sqlCommand = new SqlCommand(text2, sqlConnection);
+		sqlCommand = new SqlCommand(text, sqlConnection);
 		sqlCommand.Parameters.AddWithValue("@ProjectID", SWProject ?? "");
 		sqlConnection.Open();
 		sqlDataReader = sqlCommand.ExecuteReader();
 		if (sqlDataReader.HasRows)
 		{
-			int ordinal = sqlDataReader.GetOrdinal("sKey");
-			int ordinal2 = sqlDataReader.GetOrdinal("sValue");
+			int keyOrdinal = sqlDataReader.GetOrdinal("sKey");
+			int valueOrdinal = sqlDataReader.GetOrdinal("sValue");
 			while (sqlDataReader.Read())
 			{
-				key = sqlDataReader.GetString(ordinal);
-				value = sqlDataReader.GetString(ordinal2);
+				key = sqlDataReader.GetString(keyOrdinal);
+				value = sqlDataReader.GetString(valueOrdinal);
 				if (!dictionary.ContainsKey(key))
 				{
 					dictionary.Add(key, value);
